@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.Rendering;
 
 [RequireComponent(typeof(Graphic))]
 public class ColoredGraphic : MonoBehaviour

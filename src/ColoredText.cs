@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.Rendering;
 
 /// <summary>
 /// Recolours a legacy Text whenever the palette changes.

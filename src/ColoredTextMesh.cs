@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.Rendering;
 
 /// <summary>
 /// Always uses the scheme's text colour, with no colour-type choice.

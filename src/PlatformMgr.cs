@@ -1,8 +1,6 @@
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using DarkTonic.MasterAudio;
-using IxneNia.UI;
 using TMPro;
 
 public class PlatformMgr : MonoBehaviour

@@ -1,0 +1,7 @@
+public class LevelData
+{
+    public int              mWorld;
+    public int              mLevel;
+    public string           mLevelName;
+    public LevelSaveData    mSaveData;
+}

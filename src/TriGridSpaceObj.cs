@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class TriGridSpaceObj : MonoBehaviour
+{
+    public TriGridSpace mSpace;
+    public Renderer     mRenderer;
+}
