@@ -123,9 +123,9 @@ namespace UnityEngine
         public bool activeSelf { get { return mActive; } }
         public GameObject gameObject { get { return this; } }
 
-        public T AddComponent<T>() where T : Component, new()
+        public T AddComponent<T>() where T : Component
         {
-            var component = new T();
+            var component = (T)Activator.CreateInstance(typeof(T), true);
             component.gameObject = this;
             component.name = name;
             mComponents.Add(component);
