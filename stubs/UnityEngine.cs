@@ -55,6 +55,8 @@ namespace UnityEngine
             Time.deltaTime = Time.unscaledDeltaTime = deltaTime;
             if (sSceneToLoad >= 0)
                 SceneManager.DoLoad();
+            // Coroutines started during this frame resume from the next one.
+            var coroutines = sCoroutines.ToList();
 
             var behaviours = sObjects.Where(go => go.activeSelf).SelectMany(go => go.Components.OfType<MonoBehaviour>()).ToList();
             foreach (var mb in behaviours.Where(mb => !mb.mStarted))
@@ -64,7 +66,7 @@ namespace UnityEngine
             foreach (var mb in behaviours.Where(mb => mb.mStarted))
                 if (mb.isActiveAndEnabled) mb.SendMessage("Update");
 
-            foreach (var co in sCoroutines.ToList())
+            foreach (var co in coroutines)
                 co.Advance(deltaTime);
             sCoroutines.RemoveAll(co => co.mDone);
 
