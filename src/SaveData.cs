@@ -56,6 +56,8 @@ public class SaveData
     // Returns true if it's the first time beating
     public bool SaveCompletedLevel(LevelData data)
     {
+        data.mSaveData.mIsBeaten = true;
+
         // Adds the level's live record object, so later changes to that level's best time show up
         // here without re-adding it.
         if (mCompletedLevelData.Contains(data.mSaveData) == false)

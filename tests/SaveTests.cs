@@ -79,7 +79,10 @@ public class SaveTests : GameTest
     {
         RunStartup();
         foreach (var level in GameMgr.sLevelData)
-            level.mSaveData.mIsBeaten = level.mWorld > 0;
+            if (level.mWorld > 0)
+                SaveMgr.SaveCompletedLevel(level);
+        GameMgr.theWorld = 5;
+        SaveMgr.Save();
         Assert.False(SaveMgr.HasCompletedGame());
 
         GameMgr.theWorld = 6;
