@@ -65,7 +65,7 @@ public static class AchMgr
     }
     public static void Earn(Ach ach)
     {
-        if (ach >= Ach.kNumAch || (int)ach <= 0)
+        if (ach >= Ach.kNumAch || (int)ach < 0)
         {
             return;
         }

@@ -33,8 +33,12 @@ public class TriGridObj : MonoBehaviour
 
     public void MoveTo(IntVector3 pos)
     {
+        // A move started during another stands in mMovingGridObjs once.
+        if (!IsMoving())
+        {
+            GameMgr.theGrid.mMovingGridObjs.Add(this);
+        }
         mPos = pos;
         mMoveTimeLeft = kMoveTime;
-        GameMgr.theGrid.mMovingGridObjs.Add(this);
     }
 }
