@@ -25,6 +25,12 @@ public class MainMenuPanel : MonoBehaviour
 
     public void Fade(bool isFadingIn)
     {
+        // A panel is active only while shown, so its scripts' OnEnable runs on each visit.
+        if (isFadingIn)
+        {
+            gameObject.SetActive(true);
+        }
+
         if (mFadeRoutine != null)
         {
             StopCoroutine(mFadeRoutine);
@@ -47,5 +53,6 @@ public class MainMenuPanel : MonoBehaviour
             yield return null;
         }
         mCanvasGroup.alpha = alpha;
+        gameObject.SetActive(alpha > 0f);
     }
 }
