@@ -5,13 +5,6 @@ using Scene = MetaMgr.Scene;
 
 public class AudioTests : GameTest
 {
-    static AudioMgr Boot()
-    {
-        RunStartup();
-        Program.BuildBootScene();
-        return AudioMgr.theMgr;
-    }
-
     static int Shots(AudioMgr m) { return m.mSource.Sum(s => s.oneShots.Count); }
 
     [Fact]
@@ -19,7 +12,8 @@ public class AudioTests : GameTest
     {
         PlayerPrefs.SetFloat(PlatformMgr.kPrefVolSound, .5f);
         PlayerPrefs.SetFloat(PlatformMgr.kPrefVolMusic, .4f);
-        var m = Boot();
+        BootScene();
+        var m = AudioMgr.theMgr;
         Step(2);
         // Every sound path names a clip under Resources.
         Assert.All(typeof(AudioMgr).GetFields().Where(f => f.Name.StartsWith("kSnd"))
@@ -36,7 +30,8 @@ public class AudioTests : GameTest
     [Fact]
     public void SoundsTakeSourcesInTurnWithPitchUnderThePerFrameCapAndDelay()
     {
-        var m = Boot();
+        BootScene();
+        var m = AudioMgr.theMgr;
         var s = m.mSource;
         var a = AudioMgr.kSndAnchor;
         // Four play, as the counter must pass the cap of 3; then the cap holds over a higher limit.
@@ -74,7 +69,8 @@ public class AudioTests : GameTest
     [Fact]
     public void LoopPlaysAndStopsAndFadesReachTheirTargets()
     {
-        var m = Boot();
+        BootScene();
+        var m = AudioMgr.theMgr;
         Step(); // MetaMgr routes, which reloads the prefs
         AudioMgr.sVolSound = .6f;
         AudioMgr.PlaySoundLoop(AudioMgr.kSndSlide[0], null, false);
@@ -103,7 +99,8 @@ public class AudioTests : GameTest
         AudioMgr.SetMusicVolume(.3f);
         Assert.Equal(.3f, AudioMgr.sVolMusic);
 
-        var m = Boot();
+        BootScene();
+        var m = AudioMgr.theMgr;
         var amb = m.mSourceAmbience;
         GameMgr.theWorld = 2;
         AudioMgr.OnGotoScene(Scene.kGame);

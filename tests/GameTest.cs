@@ -46,6 +46,13 @@ public abstract class GameTest : IDisposable
         Host.RunStartupMethods(typeof(MetaMgr).Assembly);
     }
 
+    /// <summary>The start-up methods, then the boot scene's objects, as the start builds them.</summary>
+    protected static void BootScene()
+    {
+        RunStartup();
+        Program.BuildBootScene();
+    }
+
     protected static void Step(int frames = 1, float deltaTime = 1f / 60f)
     {
         for (int i = 0; i < frames; ++i)

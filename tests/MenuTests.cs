@@ -21,7 +21,7 @@ public class MenuTests : GameTest
     // Boots to the main menu (a save exists) and builds its MainMenu, title and settings panels.
     MainMenuSettings Menu()
     {
-        SaveMgr.SerializeSaveData(1, new SaveData()); RunStartup(); Program.BuildBootScene(); Step(2);
+        SaveMgr.SerializeSaveData(1, new SaveData()); BootScene(); Step(2);
         var go = new GameObject(); go.SetActive(false);
         var s = go.AddComponent<MainMenuSettings>();
         (s.mDropdownResolution = New<TMP_Dropdown>()).captionText = New<TextMeshProUGUI>();

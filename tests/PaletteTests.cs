@@ -7,19 +7,13 @@ using Special = TriGridSpace.Special;
 
 public class PaletteTests : GameTest
 {
-    static MatMgr Boot()
-    {
-        RunStartup();
-        Program.BuildBootScene();
-        return MatMgr.theMgr;
-    }
-
     static Texture2D Tex(Renderer r) => r.material.GetTexture("_MainTex");
 
     [Fact]
     public void SchemeFollowsTheWorldAndSceneChanges()
     {
-        var mat = Boot();
+        BootScene();
+        var mat = MatMgr.theMgr;
         var bg = CameraBgMgr.theMgr;
         int fired = -1;
         Texture2D anchor = null;
@@ -46,7 +40,8 @@ public class PaletteTests : GameTest
     {
         MetaMgr.GotoScene(MetaMgr.Scene.kMainMenu); // no managers yet: no-op
         Step();
-        var mat = Boot();
+        BootScene();
+        var mat = MatMgr.theMgr;
         var bg = CameraBgMgr.theMgr;
         var schemes = MatMgr.sColorSchemes;
         Program.BuildBootScene();
@@ -66,7 +61,8 @@ public class PaletteTests : GameTest
     [Fact]
     public void ColoredFollowUntilDestroyed()
     {
-        var mat = Boot();
+        BootScene();
+        var mat = MatMgr.theMgr;
         Step(2); // routed and loaded
         var half = new Color(0, 0, 0, .5f);
         var parts = new List<(MonoBehaviour c, System.Func<Color> col, bool keepsAlpha)>();
@@ -105,7 +101,8 @@ public class PaletteTests : GameTest
     [Fact]
     public void BlockAndSpaceLooks()
     {
-        var mat = Boot();
+        BootScene();
+        var mat = MatMgr.theMgr;
         mat.SetColorScheme(3);
         var block = new GameObject().AddComponent<TriGridObj>();
         block.mModel = block.gameObject;
@@ -143,7 +140,8 @@ public class PaletteTests : GameTest
     [Fact]
     public void SpaceKeysAndRebuild()
     {
-        var mat = Boot();
+        BootScene();
+        var mat = MatMgr.theMgr;
         var cs = MatMgr.sColorSchemes[6];
         var space = new GameObject().AddComponent<TriGridSpaceObj>();
         // key, key for scheme 6
