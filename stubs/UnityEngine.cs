@@ -276,7 +276,7 @@ namespace UnityEngine
         internal override void Deactivate()
         {
             base.Deactivate();
-            if (!gameObject.activeSelf || mDestroyed) StopAllCoroutines();
+            if (!gameObject.activeSelf) StopAllCoroutines();
         }
 
         internal override void DestroyNow()
