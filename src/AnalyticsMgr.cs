@@ -463,6 +463,11 @@ public class AnalyticsMgr : MonoBehaviour
         }
         else
         {
+            if (!ShouldLog() || !ShouldSendEvent())
+            {
+                return;
+            }
+
             string name = "lvlComplete";
             AnalyticsResult ar = Analytics.CustomEvent(name, (IDictionary<string, object>)new Dictionary<string, object>() 
             { 

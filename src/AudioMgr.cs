@@ -135,8 +135,8 @@ public class AudioMgr : MonoBehaviour {
     public static void PlaySound(AudioClip snd, AudioSource src = null, bool randomPitch = true, float delay=0, int maxConcurrent = kMaxConcurrentSounds)
     {
         // Both limits are compared to the frame counter, so whichever of the two is lower takes
-        // effect. Once the counter has passed it, further requests this frame are dropped.
-        if (sNumSoundsPlayedThisFrame > kMaxConcurrentSounds || sNumSoundsPlayedThisFrame > maxConcurrent)
+        // effect. Once the counter has reached it, further requests this frame are dropped.
+        if (sNumSoundsPlayedThisFrame >= kMaxConcurrentSounds || sNumSoundsPlayedThisFrame >= maxConcurrent)
             return;
 
         if (src == null)
@@ -160,7 +160,7 @@ public class AudioMgr : MonoBehaviour {
 
     public static void PlayRandomSound(AudioClip[] snds, AudioSource src = null, bool randomPitch = true, float delay = 0)
     {
-        if (sNumSoundsPlayedThisFrame > kMaxConcurrentSounds)
+        if (sNumSoundsPlayedThisFrame >= kMaxConcurrentSounds)
             return;
 
         if (src == null)
@@ -288,7 +288,7 @@ public class AudioMgr : MonoBehaviour {
             LoadPreferences(); // to catch slider changes in main menu
 
             // Worlds count from 1, so world 1 uses the first ambient clip.
-            int indx = Mathf.Clamp(GameMgr.theWorld - 1, 0, theMgr.mAmbientSounds.Length);
+            int indx = Mathf.Clamp(GameMgr.theWorld - 1, 0, theMgr.mAmbientSounds.Length - 1);
             // The track restarts only when the clip changes, so moving between menu and game
             // within one world keeps it playing.
             if (theMgr.mSourceAmbience.clip != theMgr.mAmbientSounds[indx])

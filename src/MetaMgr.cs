@@ -37,10 +37,10 @@ public class MetaMgr : MonoBehaviour
         // it forwards to the requested scene.
         if (sSceneToGoto == Scene.kNumScenes)
         {
-            if (Application.isEditor)
+            if (Application.isEditor && mSceneToGoto != Scene.kNumScenes)
             {
-                // In the editor the scene picked on the component is used so any scene can be
-                // started directly.
+                // In the editor the scene picked on the component, if any, is used so any scene
+                // can be started directly.
                 sSceneToGoto                = mSceneToGoto;
             }
             else

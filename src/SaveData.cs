@@ -16,6 +16,15 @@ public class SaveData
     {
     }
 
+    // A deserialized save can have a null list, because the field initializer does not run during
+    // binary deserialization; it starts empty instead.
+    [System.Runtime.Serialization.OnDeserialized]
+    void OnDeserialized(System.Runtime.Serialization.StreamingContext context)
+    {
+        if (mCompletedLevelData == null)
+            mCompletedLevelData = new List<LevelSaveData>();
+    }
+
     public void Reset()
     {
         mWorld = 0;
@@ -109,8 +118,6 @@ public class SaveData
             GameMgr.sLevelData[sDataIt].mSaveData = new LevelSaveData(GameMgr.sLevelData[sDataIt].mWorld, GameMgr.sLevelData[sDataIt].mLevel);
         }
 
-        // A deserialized save can have a null list, because the field initializer does not run
-        // during binary deserialization.
         if (mCompletedLevelData == null)
             return;
         for (int sgIt = 0; sgIt < mCompletedLevelData.Count; ++sgIt)

@@ -87,13 +87,22 @@ public class SaveMgr : MonoBehaviour
             {
                 BinaryFormatter bf = new BinaryFormatter();
                 bf.Binder = new SaveDataBinder();
-                // An exception while reading leaves the stream open and the remaining slots
-                // unloaded.
+                // A slot that cannot be read stays empty, so the remaining slots still load.
                 FileStream file = File.Open(filePath, FileMode.Open);
-                sSavedGames.Add((SaveData)bf.Deserialize(file));
-                file.Close();
-
-                hasLoadedAnyData = true;
+                try
+                {
+                    sSavedGames.Add((SaveData)bf.Deserialize(file));
+                    hasLoadedAnyData = true;
+                }
+                catch (SerializationException e)
+                {
+                    Debug.Log("Warning: Could not load save slot " + slot + ": " + e.Message);
+                    sSavedGames.Add(new SaveData());
+                }
+                finally
+                {
+                    file.Close();
+                }
             }
             else
             {
@@ -101,7 +110,7 @@ public class SaveMgr : MonoBehaviour
             }
         }
 
-        // True only when none of the three slot files existed.
+        // True only when none of the three slot files could be loaded.
         sIsFirstLoad = !hasLoadedAnyData;
     }
 
@@ -214,12 +223,9 @@ public class SaveMgr : MonoBehaviour
 
     public static void Reset()
     {
-        // This path has no slot number, so it is not one of the save0 to save2 files; only memory
-        // is reset for the slots.
-        File.Delete(Application.persistentDataPath + "/save.yankai");
-
         for (int sgIt = 0; sgIt < sSavedGames.Count; ++sgIt)
         {
+            File.Delete(Application.persistentDataPath + "/save" + sgIt + ".yankai");
             sSavedGames[sgIt].Reset();
         }
     }

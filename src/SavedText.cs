@@ -2,9 +2,9 @@ using UnityEngine;
 
 public class SavedText : MonoBehaviour
 {
-    void Awake()
+    void OnEnable()
     {
-        // Subscribes only in Awake, while both OnDisable and OnDestroy unsubscribe.
+        // Subscribes on each enable, as OnDisable unsubscribes.
         SaveMgr.OnSave += OnSave;
     }
 

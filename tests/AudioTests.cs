@@ -34,20 +34,20 @@ public class AudioTests : GameTest
         var m = AudioMgr.theMgr;
         var s = m.mSource;
         var a = AudioMgr.kSndAnchor;
-        // Four play, as the counter must pass the cap of 3; then the cap holds over a higher limit.
+        // Three play, the cap of 3; then the cap holds over a higher limit.
         for (int i = 0; i < 4; ++i)
             AudioMgr.PlaySound(a);
         AudioMgr.PlaySound(a, null, true, 0, 9);
         AudioMgr.PlayRandomSound(AudioMgr.kSndCant);
-        Assert.Equal(new[] { 1, 2, 1 }, s.Select(x => x.oneShots.Count));
+        Assert.Equal(new[] { 1, 1, 1 }, s.Select(x => x.oneShots.Count));
         Assert.All(s, x => Assert.InRange(x.pitch, .9f, 1.1f));
 
         // The lower limit holds too; fixed pitch is 1.
         Step();
         for (int i = 0; i < 3; ++i)
             AudioMgr.PlaySound(a, null, false, 0, 1);
-        Assert.Equal(6, Shots(m));
-        Assert.Equal((1f, 1f), (s[2].pitch, s[0].pitch));
+        Assert.Equal(4, Shots(m));
+        Assert.Equal(1f, s[1].pitch);
 
         Step();
         AudioMgr.PlayRandomSound(AudioMgr.kSndCant, s[0], false);
@@ -55,15 +55,15 @@ public class AudioTests : GameTest
         AudioMgr.PlaySound(a, s[0], true, .5f);
         Assert.InRange(s[0].pitch, .9f, 1.1f);
         Step(25);
-        Assert.Equal(7, Shots(m));
+        Assert.Equal(5, Shots(m));
         Step(10);
-        Assert.Equal(8, Shots(m));
+        Assert.Equal(6, Shots(m));
 
         string log = Log(() => { AudioMgr.PlaySound((AudioClip)null); AudioMgr.PlayRandomSound(null); AudioMgr.PlaySoundLoop(null); });
         Assert.Contains("Attempting to play null sound", log);
         Assert.Contains("Attempting to play random null sound", log);
         Assert.Contains("Attempting to loop null sound", log);
-        Assert.Equal(8, Shots(m));
+        Assert.Equal(6, Shots(m));
     }
 
     [Fact]
@@ -118,6 +118,12 @@ public class AudioTests : GameTest
         GameMgr.theWorld = 0;
         AudioMgr.OnGotoScene(Scene.kMainMenu);
         Assert.Same(m.mAmbientSounds[0], amb.clip);
+        // A world past the clips keeps the last one.
+        GameMgr.theWorld = m.mAmbientSounds.Length + 1;
+        AudioMgr.OnGotoScene(Scene.kMainMenu);
+        Assert.Same(m.mAmbientSounds[^1], amb.clip);
+        GameMgr.theWorld = 0;
+        AudioMgr.OnGotoScene(Scene.kMainMenu);
         Assert.True(amb.isPlaying);
 
         PlayerPrefs.SetFloat(PlatformMgr.kPrefVolMusic, .8f);

@@ -66,12 +66,18 @@ public class SaveTests : GameTest
     }
 
     [Fact]
-    public void ASlotFileHoldingAForeignTypeIsRefused()
+    public void ASlotFileHoldingAForeignTypeIsRefusedAndClosedAndTheNextSlotsStillLoad()
     {
         using (var file = File.Create(mDataPath + "/save0.yankai"))
             new BinaryFormatter().Serialize(file, new System.Collections.Hashtable());
-        var e = Assert.Throws<TargetInvocationException>(RunStartup);
-        Assert.IsType<SerializationException>(e.InnerException);
+        using (var file = File.Create(mDataPath + "/save1.yankai"))
+            new BinaryFormatter().Serialize(file, new SaveData { mWorld = 2, mCompletedLevelData = null });
+        Assert.Contains("Could not load save slot 0", Log(RunStartup));
+        Assert.False(SaveMgr.sIsFirstLoad || SaveMgr.GetSaveDataFromSlot(0).HasData());
+        File.Open(mDataPath + "/save0.yankai", FileMode.Open, FileAccess.ReadWrite, FileShare.None).Close();
+        // A slot read back with a null list can still record a level.
+        SaveMgr.sCurrentSaveSlot = 1;
+        Assert.True(SaveMgr.SaveCompletedLevel(GameMgr.GetLevelData(2, 0)));
     }
 
     [Fact]
@@ -111,6 +117,7 @@ public class SaveTests : GameTest
         Assert.True(SaveMgr.GetSaveDataFromSlot(0).HasData());
 
         SaveMgr.Reset();
+        Assert.Empty(Directory.GetFiles(mDataPath, "save*"));
         Assert.False(SaveMgr.GetSaveDataFromSlot(0).HasData());
         Assert.Empty(SaveMgr.GetSaveDataFromSlot(0).mCompletedLevelData);
 
