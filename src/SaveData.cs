@@ -118,8 +118,6 @@ public class SaveData
             GameMgr.sLevelData[sDataIt].mSaveData = new LevelSaveData(GameMgr.sLevelData[sDataIt].mWorld, GameMgr.sLevelData[sDataIt].mLevel);
         }
 
-        if (mCompletedLevelData == null)
-            return;
         for (int sgIt = 0; sgIt < mCompletedLevelData.Count; ++sgIt)
         {
             var saveData = mCompletedLevelData[sgIt];
