@@ -402,13 +402,11 @@ public class AnalyticsMgr : MonoBehaviour
 
         if (sLogHistory)
         {
-            string s = AnalyticsMgr.GetAnalyticsString();
-            string name = "levelQuitStr";
             // History mode sends one "string" field. Otherwise the level, seconds and counters go
             // as separate fields.
-            AnalyticsResult ar = Analytics.CustomEvent(name, (IDictionary<string, object>)new Dictionary<string, object>() 
+            AnalyticsResult ar = Analytics.CustomEvent("levelQuitStr", new Dictionary<string, object>() 
             { 
-                { "string", s },
+                { "string", GetAnalyticsString() },
             });
             if (ar != AnalyticsResult.Ok)
             {
@@ -417,8 +415,7 @@ public class AnalyticsMgr : MonoBehaviour
         }
         else
         {
-            string name = "lvlQuit";
-            AnalyticsResult ar = Analytics.CustomEvent(name, (IDictionary<string, object>)new Dictionary<string, object>() 
+            AnalyticsResult ar = Analytics.CustomEvent("lvlQuit", new Dictionary<string, object>() 
             { 
                 { kStrLvl, GameMgr.theWorld + "-" + GameMgr.theLvl },
                 { "sec", sCurTime },
@@ -451,8 +448,7 @@ public class AnalyticsMgr : MonoBehaviour
                 return;
             }
 
-            string name = "levelCompleteStr";
-            AnalyticsResult ar = Analytics.CustomEvent(name, (IDictionary<string, object>)new Dictionary<string, object>() 
+            AnalyticsResult ar = Analytics.CustomEvent("levelCompleteStr", new Dictionary<string, object>() 
             { 
                 { "string", s },
             });
@@ -468,8 +464,7 @@ public class AnalyticsMgr : MonoBehaviour
                 return;
             }
 
-            string name = "lvlComplete";
-            AnalyticsResult ar = Analytics.CustomEvent(name, (IDictionary<string, object>)new Dictionary<string, object>() 
+            AnalyticsResult ar = Analytics.CustomEvent("lvlComplete", new Dictionary<string, object>() 
             { 
                 { kStrLvl, GameMgr.theWorld + "-" + GameMgr.theLvl },
                 { "sec", sCurTime },
