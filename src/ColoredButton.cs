@@ -88,10 +88,10 @@ public class ColoredButton : MonoBehaviour, IPointerEnterHandler, IPointerDownHa
 			tColorToFadeInto.a = btn.targetGraphic.GetComponent<Graphic>().color.a;
 			btn.targetGraphic.color = tColorToFadeInto;
 
-			MultiTargetButton btn2 = GetComponent<MultiTargetButton>();
-			if (btn2)
+			MultiTargetButton multiTargetBtn = GetComponent<MultiTargetButton>();
+			if (multiTargetBtn)
 			{
-				btn2.UpdateAdditionalTargetColors(tColorToFadeInto);
+				multiTargetBtn.UpdateAdditionalTargetColors(tColorToFadeInto);
 			}
 
 			// The next OnSelect at full panel alpha forces the graphic to white once.
@@ -119,7 +119,7 @@ public class ColoredButton : MonoBehaviour, IPointerEnterHandler, IPointerDownHa
 
         if (mPlaySound)
         {
-            AudioMgr.PlaySound(AudioMgr.kSndAnchor, null, true,0f,3);
+            AudioMgr.PlaySound(AudioMgr.kSndAnchor, null, true, 0f, AudioMgr.kMaxConcurrentSounds);
         }
 
         if (mScaleWhenPressed)
@@ -163,10 +163,10 @@ public class ColoredButton : MonoBehaviour, IPointerEnterHandler, IPointerDownHa
 				if (mNeedsReset)
 				{
 					Selectable btn = this.GetComponent<Selectable>();
-					var btn2 = this.GetComponent<MultiTargetButton>();
+					var multiTargetBtn = this.GetComponent<MultiTargetButton>();
 					// MultiTargetButton tweens its own colours, so white is forced only on plain
 					// Selectables.
-					if (btn != null && btn2 == null)
+					if (btn != null && multiTargetBtn == null)
 					{
 						btn.targetGraphic.color = Color.white;
 					}
@@ -187,7 +187,7 @@ public class ColoredButton : MonoBehaviour, IPointerEnterHandler, IPointerDownHa
 	{
         if (mPlaySound)
         {
-            AudioMgr.PlaySound(AudioMgr.kSndAnchor, null, true, 0, 3);
+            AudioMgr.PlaySound(AudioMgr.kSndAnchor, null, true, 0, AudioMgr.kMaxConcurrentSounds);
         }
     }
 }
