@@ -56,8 +56,8 @@ public class AudioMgr : MonoBehaviour {
     {
         // Awake calls LoadPreferences, which reads the same keys with a default of 0.7. These
         // defaults of 1 only hold until the first manager wakes.
-        sVolSound = PlayerPrefs.GetFloat("volSound", 1);
-        sVolMusic = PlayerPrefs.GetFloat("volMusic", 1);
+        sVolSound = PlayerPrefs.GetFloat(PlatformMgr.kPrefVolSound, 1);
+        sVolMusic = PlayerPrefs.GetFloat(PlatformMgr.kPrefVolMusic, 1);
     }
 
     // Singleton
@@ -273,8 +273,8 @@ public class AudioMgr : MonoBehaviour {
 
     public static void LoadPreferences()
     {
-        sVolSound = PlayerPrefs.GetFloat("volSound", .7f);
-        SetMusicVolume(PlayerPrefs.GetFloat("volMusic", .7f));
+        sVolSound = PlayerPrefs.GetFloat(PlatformMgr.kPrefVolSound, .7f);
+        SetMusicVolume(PlayerPrefs.GetFloat(PlatformMgr.kPrefVolMusic, .7f));
     }
 
     public static void OnGotoScene(MetaMgr.Scene scene)
@@ -303,11 +303,11 @@ public class AudioMgr : MonoBehaviour {
         else if (scene == MetaMgr.Scene.kIntro)
         {
             // Only the stored value changes here. The ambience source volume is left as is.
-            sVolMusic = PlayerPrefs.GetFloat("volMusic", .7f);
+            sVolMusic = PlayerPrefs.GetFloat(PlatformMgr.kPrefVolMusic, .7f);
         }
         else if (scene == MetaMgr.Scene.kEnding)
         {
-            sVolMusic = PlayerPrefs.GetFloat("volMusic", .7f);
+            sVolMusic = PlayerPrefs.GetFloat(PlatformMgr.kPrefVolMusic, .7f);
             if (theMgr && theMgr.mSourceAmbience)
                 theMgr.mSourceAmbience.Stop();
         }
