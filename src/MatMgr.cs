@@ -212,7 +212,6 @@ public class MatMgr : MonoBehaviour
 		
 	public void ApplySpaceTex(TriGridSpaceObj spaceObj)
 	{
-		TriGridSpace tSpace = spaceObj.mSpace;
 		spaceObj.mRenderer.material.SetTexture("_MainTex", this.GetSpaceTex(spaceObj));
 	}
 

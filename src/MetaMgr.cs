@@ -95,7 +95,7 @@ public class MetaMgr : MonoBehaviour
         MatMgr.OnGotoScene(scene);
         AnimMgr.theSpecialState = AnimMgr.SpecialState.kNone;
         CameraBgMgr.OnGotoScene(scene);
-        SceneManager.LoadSceneAsync((int)(scene));
+        SceneManager.LoadSceneAsync((int)scene);
     }
     #endregion
 }
